@@ -9,9 +9,6 @@ using System.Drawing;
 
 namespace TTRemoteTray
 {
-    public delegate void UpdateTextDelegate(string t, TextBox txt);
-    public delegate void HideWindowDelegate();
-
     public class Form1 : Form
     {
         /// <summary>
@@ -1215,8 +1212,8 @@ namespace TTRemoteTray
         {
             try
             {
-                icAktiv = rc.LoadIcon("tt_16_akt.gif");
-                icInaktiv = rc.LoadIcon("tt_16_ina.gif");
+                icAktiv = rc.LoadIcon("tt_16_akt.ico");
+                icInaktiv = rc.LoadIcon("tt_16_ina.ico");
             }
             catch (Exception ex)
             {
@@ -1283,7 +1280,9 @@ namespace TTRemoteTray
 
                     if (ttEinstellungen.bStartTray)
                     {
-                        btnTray_Click (null,null);
+                        // Under Mono, minimising during Load hangs; the window goes to the tray
+                        // once it has been shown.
+                        this.Shown += delegate { this.BeginInvoke(new EventHandler(btnTray_Click), null, null); };
                     }
 
                 }
