@@ -1698,6 +1698,7 @@ namespace TTRemoteTray
                 {
                     // The cast truncates the decimal delay to whole milliseconds.
                     rh.Verzoegerung = (int)ttEinstellungen.dVerz;
+                    rh.VerzoegerungAktiv = ttEinstellungen.bVerzAktiv;
                 }
             }
             else

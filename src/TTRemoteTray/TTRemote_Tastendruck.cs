@@ -45,5 +45,18 @@ namespace TTRemoteTray
             this.Text = "Tastendruck";
             this.ResumeLayout(false);
         }
+
+        /// <summary>
+        /// Under Mono, Hide() ends ShowDialog without the closed events unless a DialogResult is
+        /// set, and the forms that ShowDialog disabled stay disabled.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            if (!this.Visible && this.Modal && (this.DialogResult == DialogResult.None))
+            {
+                this.DialogResult = DialogResult.OK;
+            }
+            base.OnVisibleChanged(e);
+        }
     }
 }

@@ -12,32 +12,44 @@ using NUnit.Framework;
 namespace TTRemoteTray.Tests
 {
     /// <summary>
-    /// Runs TTRemoteTray's Form1 on a UI thread of its own, as Program.Main does. The test command
-    /// runs NUnit from bin/, so Application.StartupPath is the exe's folder and the program reads
-    /// the TTRemoteTray.ini beside it. Drives it as a user would: its controls, its tray menu, and
-    /// remote keys through the driver stand-in's pipe.
+    /// Runs TTRemoteTray's Form1 as Program.Main does, on the one UI thread that all tests share
+    /// (Mono's Windows Forms draws from one thread). The test command runs NUnit from bin/, so
+    /// Application.StartupPath is the exe's folder and the program reads the TTRemoteTray.ini
+    /// beside it. Drives it as a user would: its controls, its tray menu, and remote keys through
+    /// the driver stand-in's pipe.
     /// </summary>
     public class Programm
     {
         public static readonly string IniDatei = Path.Combine(Application.StartupPath, "TTRemoteTray.ini");
         public static readonly string LogDatei = Path.Combine(Application.StartupPath, "TTRemoteTray.log");
         static string[] ausgeliefert;
+        static Control ui;
 
         public Form1 Form;
-        readonly Thread ui;
         readonly ManualResetEvent gezeigt = new ManualResetEvent(false);
+        readonly ManualResetEvent beendet = new ManualResetEvent(false);
 
         public Programm()
         {
-            ui = new Thread(() =>
+            if (ui == null)
             {
-                Form = new Form1();
-                Form.Shown += delegate { gezeigt.Set(); };
-                Application.Run(Form);
-                gezeigt.Set();
-            });
-            ui.IsBackground = true;
-            ui.Start();
+                var bereit = new ManualResetEvent(false);
+                var thread = new Thread(() =>
+                {
+                    ui = new Control();
+                    IntPtr handle = ui.Handle;
+                    bereit.Set();
+                    Application.Run();
+                });
+                thread.IsBackground = true;
+                thread.Start();
+                bereit.WaitOne();
+            }
+            Form1 form = (Form1)ui.Invoke(new Func<Form1>(() => new Form1()));
+            form.Shown += delegate { gezeigt.Set(); };
+            form.FormClosed += delegate { beendet.Set(); gezeigt.Set(); };
+            Form = form;
+            ui.BeginInvoke(new Action(form.Show));
         }
 
         /// <summary>
@@ -80,15 +92,15 @@ namespace TTRemoteTray.Tests
                     if (f != p.Form && f.IsHandleCreated) { f.BeginInvoke(new Action(f.Close)); }
                 }
                 p.Form.BeginInvoke(new Action(p.Form.Close));
-                p.Beendet(10000);
             }
             if (ausgeliefert != null) { File.WriteAllLines(IniDatei, ausgeliefert); }
             File.Delete(LogDatei);
+            Assert.IsTrue(p == null || p.Beendet(10000), "Das Programm endet nicht.");
         }
 
         public bool Beendet(int ms)
         {
-            return ui.Join(ms);
+            return beendet.WaitOne(ms);
         }
 
         public T Feld<T>(string name)
@@ -116,6 +128,14 @@ namespace TTRemoteTray.Tests
             Form.Invoke(a);
         }
 
+        /// <summary>
+        /// Runs on the UI thread without waiting, for what opens a modal window.
+        /// </summary>
+        public void Spaeter(Action a)
+        {
+            Form.BeginInvoke(a);
+        }
+
         public string Text(string steuerelement)
         {
             return Ui(() => Feld<Control>(steuerelement).Text);
@@ -138,12 +158,31 @@ namespace TTRemoteTray.Tests
         {
             Control c = Ui(() => Feld<Control>(steuerelement));
             MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
-            Form.BeginInvoke(new Action(() => onClick.Invoke(c, new object[] { EventArgs.Empty })));
+            Spaeter(() => onClick.Invoke(c, new object[] { EventArgs.Empty }));
         }
 
-        public bool TastendruckOffen()
+        /// <summary>
+        /// Clicks a learn box, waits for the key-press window, presses the remote key and waits
+        /// until the window is gone.
+        /// </summary>
+        public void Lernen(string kasten, int code)
         {
-            return Ui(() => Feld<Form>("formTastendruck").Visible);
+            KlickModal(kasten);
+            Warte(() => Ui(() => Feld<Form>("formTastendruck").Visible), "Das Tastendruck-Fenster erscheint nicht.");
+            Taste(code);
+            Warte(() => !Ui(() => Feld<Form>("formTastendruck").Visible), "Das Tastendruck-Fenster bleibt offen.");
+        }
+
+        /// <summary>
+        /// Waits until the text box shows the text.
+        /// </summary>
+        public void WarteAufText(string kasten, string text)
+        {
+            for (int i = 0; i < 200 && Text(kasten) != text; i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.AreEqual(text, Text(kasten), kasten);
         }
 
         /// <summary>
@@ -189,18 +228,18 @@ namespace TTRemoteTray.Tests
         }
 
         /// <summary>
-        /// Whether the main window is on the screen (mapped, with all its parents).
+        /// Whether the main window is on the screen: mapped, and all its parents too.
         /// </summary>
-        public static bool FensterSichtbar()
+        public bool FensterSichtbar()
         {
-            var xdotool = new ProcessStartInfo("xdotool", "search --onlyvisible --name \"^TTRemoteTray Version\"");
-            xdotool.UseShellExecute = false;
-            xdotool.RedirectStandardOutput = true;
-            using (Process suche = Process.Start(xdotool))
+            var xwininfo = new ProcessStartInfo("xwininfo", "-id " + Ui(() => Form.Handle));
+            xwininfo.UseShellExecute = false;
+            xwininfo.RedirectStandardOutput = true;
+            using (Process info = Process.Start(xwininfo))
             {
-                string fenster = suche.StandardOutput.ReadToEnd();
-                suche.WaitForExit();
-                return fenster.Trim().Length > 0;
+                string ausgabe = info.StandardOutput.ReadToEnd();
+                info.WaitForExit();
+                return ausgabe.Contains("Map State: IsViewable");
             }
         }
 
@@ -214,6 +253,34 @@ namespace TTRemoteTray.Tests
             {
                 return null;
             }
+        }
+        }
+
+    /// <summary>
+    /// Catches what is written to standard error (the desktop stand-in's Beep) while it is open.
+    /// </summary>
+    public class Fehlerausgabe : IDisposable
+    {
+        readonly string datei = Path.GetTempFileName();
+        readonly int gesichert = Syscall.dup(2);
+
+        public Fehlerausgabe()
+        {
+            int fd = Syscall.open(datei, OpenFlags.O_WRONLY | OpenFlags.O_TRUNC);
+            Syscall.dup2(fd, 2);
+            Syscall.close(fd);
+        }
+
+        public string Text
+        {
+            get { return File.ReadAllText(datei); }
+        }
+
+        public void Dispose()
+        {
+            Syscall.dup2(gesichert, 2);
+            Syscall.close(gesichert);
+            File.Delete(datei);
         }
     }
 }

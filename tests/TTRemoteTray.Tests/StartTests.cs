@@ -80,18 +80,18 @@ namespace TTRemoteTray.Tests
             NotifyIcon icon = p.Feld<NotifyIcon>("notifyIcon1");
 
             p.Klick("btnTray");
-            Programm.Warte(() => p.Ui(() => !p.Form.ShowInTaskbar && !Programm.FensterSichtbar() && icon.Visible), "Nicht im Tray.");
+            Programm.Warte(() => !p.Ui(() => p.Form.ShowInTaskbar) && !p.FensterSichtbar() && p.Ui(() => icon.Visible), "Nicht im Tray.");
             Assert.AreSame(p.Feld<System.Drawing.Icon>("icInaktiv"), icon.Icon);
             Assert.AreEqual("Status: inaktiv", p.Ui(() => p.Feld<ToolStripMenuItem>("statusToolStripMenuItem").Text));
 
             p.Ui(() => p.Feld<ToolStripMenuItem>("wiederherstellenToolStripMenuItem").PerformClick());
-            Programm.Warte(() => p.Ui(() => p.Form.ShowInTaskbar && Programm.FensterSichtbar() && !icon.Visible), "Nicht wiederhergestellt.");
+            Programm.Warte(() => p.Ui(() => p.Form.ShowInTaskbar && !icon.Visible) && p.FensterSichtbar(), "Nicht wiederhergestellt.");
 
             p.Klick("btnTray");
             Programm.Warte(() => p.Ui(() => icon.Visible), "Nicht im Tray.");
             MethodInfo doppelklick = typeof(NotifyIcon).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance);
             p.Ui(() => doppelklick.Invoke(icon, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0) }));
-            Programm.Warte(() => p.Ui(() => Programm.FensterSichtbar() && !icon.Visible), "Doppelklick stellt nicht wieder her.");
+            Programm.Warte(() => !p.Ui(() => icon.Visible) && p.FensterSichtbar(), "Doppelklick stellt nicht wieder her.");
 
             p.Klick("btnTray");
             p.Ui(() => p.Feld<ToolStripMenuItem>("beendenToolStripMenuItem").PerformClick());
@@ -103,7 +103,7 @@ namespace TTRemoteTray.Tests
         {
             p = Programm.Starten("Aktiv=True", "StartTray=True");
 
-            Programm.Warte(() => p.Ui(() => !p.Form.ShowInTaskbar && !Programm.FensterSichtbar()), "Nicht im Tray.");
+            Programm.Warte(() => !p.Ui(() => p.Form.ShowInTaskbar) && !p.FensterSichtbar(), "Nicht im Tray.");
             StringAssert.StartsWith("HWHandle: ", p.Ui(() => p.Feld<ToolStripStatusLabel>("lblStatus").Text));
             Assert.AreNotEqual(IntPtr.Zero, p.Feld<IntPtr>("ipHWHandle"));
             Assert.AreEqual("Status: aktiv", p.Ui(() => p.Feld<ToolStripMenuItem>("statusToolStripMenuItem").Text));
