@@ -58,6 +58,14 @@ namespace TTRemoteTray.Tests
         public static Programm Starten(params string[] werte)
         {
             Einstellungen(werte);
+            return Oeffnen();
+        }
+
+        /// <summary>
+        /// Starts the program on the INI as it is.
+        /// </summary>
+        public static Programm Oeffnen()
+        {
             Programm p = new Programm();
             Assert.IsTrue(p.gezeigt.WaitOne(20000), "Das Fenster erscheint nicht.");
             Assert.IsFalse(p.Beendet(0), "Das Programm hat sich beendet.");
@@ -281,6 +289,65 @@ namespace TTRemoteTray.Tests
             Syscall.dup2(gesichert, 2);
             Syscall.close(gesichert);
             File.Delete(datei);
+        }
+    }
+
+    /// <summary>
+    /// The DVB Dream stand-in, started from bin/ with its standard output read line by line.
+    /// </summary>
+    public class DVBDream : IDisposable
+    {
+        public static readonly string Pfad = Path.Combine(Application.StartupPath, "dvbdream.exe");
+        readonly Process prozess;
+        readonly StringBuilder ausgabe = new StringBuilder();
+
+        public DVBDream()
+        {
+            var start = new ProcessStartInfo(Pfad);
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            prozess = Process.Start(start);
+            prozess.OutputDataReceived += (s, e) => { lock (ausgabe) { ausgabe.AppendLine(e.Data); } };
+            prozess.BeginOutputReadLine();
+            Programm.Warte(() => Fenster() != IntPtr.Zero, "Das DVB-Dream-Fenster erscheint nicht.");
+        }
+
+        public string Ausgabe
+        {
+            get { lock (ausgabe) { return ausgabe.ToString(); } }
+        }
+
+        public void WarteAufZeile(string zeile)
+        {
+            Programm.Warte(() => Ausgabe.Contains(zeile + Environment.NewLine), "DVB Dream gibt nicht aus: " + zeile + "\n" + Ausgabe);
+        }
+
+        /// <summary>
+        /// The stand-in's window, found by its title.
+        /// </summary>
+        public static IntPtr Fenster()
+        {
+            var xdotool = new ProcessStartInfo("xdotool", "search --name \"^DVB Dream v\"");
+            xdotool.UseShellExecute = false;
+            xdotool.RedirectStandardOutput = true;
+            using (Process suche = Process.Start(xdotool))
+            {
+                string[] fenster = suche.StandardOutput.ReadToEnd().Split('\n');
+                suche.WaitForExit();
+                return fenster[0].Length > 0 ? new IntPtr(long.Parse(fenster[0])) : IntPtr.Zero;
+            }
+        }
+
+        /// <summary>
+        /// Ends every stand-in, also those that the program started.
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (Process p in Process.GetProcessesByName("dvbdream"))
+            {
+                p.Kill();
+                p.WaitForExit();
+            }
         }
     }
 }

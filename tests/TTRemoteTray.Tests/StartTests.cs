@@ -55,11 +55,9 @@ namespace TTRemoteTray.Tests
             p.Haken("chkShiftAktiv", true);
             p.Klick("btnSpeichern");
             p.Klick("btnBeenden");
-            Assert.IsTrue(p.Beendet(10000));
+            Assert.IsTrue(p.Beendet(10000), "Beenden beendet nicht.");
 
-            p = new Programm();
-            Assert.IsTrue(p.Beendet(0) == false);
-            Programm.Warte(() => p.Form != null && p.Form.Created, "Kein Fenster.");
+            p = Programm.Oeffnen();
 
             Assert.IsTrue(p.Ui(() => p.Feld<CheckBox>("chkAktiv").Checked));
             Assert.IsTrue(p.Ui(() => p.Feld<CheckBox>("chkVerzAktiv").Checked));
