@@ -1698,7 +1698,6 @@ namespace TTRemoteTray
                 {
                     // The cast truncates the decimal delay to whole milliseconds.
                     rh.Verzoegerung = (int)ttEinstellungen.dVerz;
-                    rh.VerzoegerungAktiv = ttEinstellungen.bVerzAktiv;
                 }
             }
             else
@@ -2172,6 +2171,7 @@ namespace TTRemoteTray
         private void btnBefehleEinrichten_Click(object sender, EventArgs e)
         {
             tastaturbefehle = new TTTastaturbefehleEinrichten(new int[1] { ttEinstellungen.iShiftTaste });
+            tastaturbefehle.Closed += new EventHandler(befehle_Closed);
             bTastaturbefehle = true;
             tastaturbefehle.ShowDialog();
             bTastaturbefehle = false;
@@ -2199,6 +2199,8 @@ namespace TTRemoteTray
             {
                 RemoteHandler.DEVICE_CAT cat=(RemoteHandler.DEVICE_CAT)Enum.Parse(typeof(RemoteHandler.DEVICE_CAT), ttEinstellungen.sKarte);
                 rh = new RemoteHandler(cat, ttEinstellungen.iKartenIndex);
+                rh.VerzoegerungAktiv = ttEinstellungen.bVerzAktiv;
+                rh.Verzoegerung = (int)ttEinstellungen.dVerz;
                 rh.TastencodeEmpfangen += new TastencodeEmpfangenDelegate(IRCallback2);
                 IPHWHANDLE = rh.iptHardwareHandle;
             }
