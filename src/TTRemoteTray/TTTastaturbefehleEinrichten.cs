@@ -28,7 +28,7 @@ namespace TTRemoteTray
         private Keys[] kTaste = new Keys[20];
         private Keys[] kModifier = new Keys[20];
         /// <summary>
-        /// The row whose code box was chosen last, -1 before the first choice.
+        /// The row whose code box was clicked last, -1 before the first click.
         /// </summary>
         private int iZeile = -1;
 
@@ -104,7 +104,7 @@ namespace TTRemoteTray
                 this.txtTastencode[i].Size = new System.Drawing.Size(60, 20);
                 this.txtTastencode[i].Tag = i;
                 this.txtTastencode[i].TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-                this.txtTastencode[i].Enter += new System.EventHandler(this.txtTastencode_Enter);
+                this.txtTastencode[i].Click += new System.EventHandler(this.txtTastencode_Click);
                 this.txtTaste[i] = new System.Windows.Forms.TextBox();
                 this.txtTaste[i].Location = new System.Drawing.Point(128, 53 + i * 24);
                 this.txtTaste[i].Name = "txtTaste" + (i + 1).ToString();
@@ -158,6 +158,7 @@ namespace TTRemoteTray
             this.ShowInTaskbar = false;
             this.Text = "Tastaturbefehle einrichten";
             this.Load += new System.EventHandler(this.TTTastaturbefehleEinrichten_Load);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.TTTastaturbefehleEinrichten_FormClosed);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
@@ -186,7 +187,15 @@ namespace TTRemoteTray
             iLetzteTaste = 0;
         }
 
-        private void txtTastencode_Enter(object sender, EventArgs e)
+        /// <summary>
+        /// A closed dialog takes no more codes, so that the next one gets them.
+        /// </summary>
+        private void TTTastaturbefehleEinrichten_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            tmTaste.Enabled = false;
+        }
+
+        private void txtTastencode_Click(object sender, EventArgs e)
         {
             iZeile = (int)((TextBox)sender).Tag;
         }

@@ -30,6 +30,8 @@ namespace TTRemoteTray.Tests
             p.KlickModal("btnBefehleEinrichten");
             Form d = null;
             Programm.Warte(() => (d = Programm.OffenesFenster("Tastaturbefehle einrichten")) != null, "Der Dialog erscheint nicht.");
+            // Runs once the dialog's loop takes messages, that is after its Load.
+            d.Invoke(new Action(() => { }));
             return d;
         }
 
@@ -49,11 +51,12 @@ namespace TTRemoteTray.Tests
         }
 
         /// <summary>
-        /// Chooses the row, presses the remote key and then the keyboard key in the row's key box.
+        /// Clicks the row's code box, presses the remote key and then the keyboard key in the row's key box.
         /// </summary>
         static void ZeileLernen(Form d, int zeile, int code, Keys taste)
         {
-            d.Invoke(new Action(() => Feld<TextBox[]>(d, "txtTastencode")[zeile].Focus()));
+            MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
+            d.Invoke(new Action(() => onClick.Invoke(Feld<TextBox[]>(d, "txtTastencode")[zeile], new object[] { EventArgs.Empty })));
             Programm.Taste(code);
             Programm.Warte(() => Text(d, "txtTastencode", zeile) == code.ToString(), "Der Code kommt nicht in Zeile " + zeile + " an.");
             MethodInfo keyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
