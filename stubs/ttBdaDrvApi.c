@@ -95,7 +95,7 @@ static void *leser(void *arg)
     char zeile[64];
     (void)arg;
     for (;;) {
-        FILE *f = fopen(pipe_pfad(), "r");   /* waits for a writer */
+        FILE *f = fopen(pipe_pfad(), "r+");  /* also open for writing: no end between writers */
         if (!f) {
             sleep(1);
             continue;

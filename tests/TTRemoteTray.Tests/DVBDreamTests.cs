@@ -9,20 +9,8 @@ using NUnit.Framework;
 namespace TTRemoteTray.Tests
 {
     [TestFixture]
-    public class DVBDreamTests
+    public class DVBDreamTests : ProgrammTest
     {
-        Programm p;
-        DVBDream dd;
-
-        [TearDown]
-        public void Aufraeumen()
-        {
-            Programm.Aufraeumen(p);
-            p = null;
-            if (dd != null) { dd.Dispose(); }
-            dd = null;
-        }
-
         Programm StartenUndAktivieren(params string[] werte)
         {
             p = Programm.Starten(werte);

@@ -7,17 +7,8 @@ using NUnit.Framework;
 namespace TTRemoteTray.Tests
 {
     [TestFixture]
-    public class FernbedienungTests
+    public class FernbedienungTests : ProgrammTest
     {
-        Programm p;
-
-        [TearDown]
-        public void Aufraeumen()
-        {
-            Programm.Aufraeumen(p);
-            p = null;
-        }
-
         Programm StartenImTestmodus(params string[] werte)
         {
             p = Programm.Starten(werte);

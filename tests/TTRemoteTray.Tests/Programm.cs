@@ -338,16 +338,40 @@ namespace TTRemoteTray.Tests
             }
         }
 
+        public void Dispose()
+        {
+            AlleBeenden();
+        }
+
         /// <summary>
         /// Ends every stand-in, also those that the program started.
         /// </summary>
-        public void Dispose()
+        public static void AlleBeenden()
         {
             foreach (Process p in Process.GetProcessesByName("dvbdream"))
             {
                 p.Kill();
                 p.WaitForExit();
             }
+        }
+    }
+
+    /// <summary>
+    /// A test of the running program. Afterwards the program has ended, the shipped INI is back
+    /// and no DVB Dream stand-in runs.
+    /// </summary>
+    public abstract class ProgrammTest
+    {
+        protected Programm p;
+        protected DVBDream dd;
+
+        [TearDown]
+        public void Aufraeumen()
+        {
+            Programm.Aufraeumen(p);
+            p = null;
+            dd = null;
+            DVBDream.AlleBeenden();
         }
     }
 }

@@ -7,17 +7,8 @@ using NUnit.Framework;
 namespace TTRemoteTray.Tests
 {
     [TestFixture]
-    public class StartTests
+    public class StartTests : ProgrammTest
     {
-        Programm p;
-
-        [TearDown]
-        public void Aufraeumen()
-        {
-            Programm.Aufraeumen(p);
-            p = null;
-        }
-
         [Test]
         public void StartZeigtDasFensterMitDenWertenAusDerIni()
         {

@@ -8,20 +8,8 @@ using NUnit.Framework;
 namespace TTRemoteTray.Tests
 {
     [TestFixture]
-    public class TastaturbefehleTests
+    public class TastaturbefehleTests : ProgrammTest
     {
-        Programm p;
-        DVBDream dd;
-
-        [TearDown]
-        public void Aufraeumen()
-        {
-            Programm.Aufraeumen(p);
-            p = null;
-            if (dd != null) { dd.Dispose(); }
-            dd = null;
-        }
-
         /// <summary>
         /// Clicks "Befehle einrichten ..." and gives the dialog.
         /// </summary>
