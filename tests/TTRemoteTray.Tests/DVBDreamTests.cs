@@ -11,13 +11,6 @@ namespace TTRemoteTray.Tests
     [TestFixture]
     public class DVBDreamTests : ProgrammTest
     {
-        Programm StartenUndAktivieren(params string[] werte)
-        {
-            p = Programm.Starten(werte);
-            p.Haken("chkAktiv", true);
-            return p;
-        }
-
         string Status()
         {
             return p.Ui(() => p.Feld<ToolStripStatusLabel>("lblStatus").Text);

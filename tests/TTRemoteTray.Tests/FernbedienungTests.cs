@@ -11,8 +11,7 @@ namespace TTRemoteTray.Tests
     {
         Programm StartenImTestmodus(params string[] werte)
         {
-            p = Programm.Starten(werte);
-            p.Haken("chkAktiv", true);
+            StartenUndAktivieren(werte);
             p.Klick("btnTesten");
             return p;
         }
@@ -151,8 +150,7 @@ namespace TTRemoteTray.Tests
         [Test]
         public void TastenLernenFuerDDStartUndMaus()
         {
-            p = Programm.Starten();
-            p.Haken("chkAktiv", true);
+            StartenUndAktivieren();
             p.Lernen("txtDDStart", 60);
             p.WarteAufText("txtDDStart", "60");
             Assert.AreEqual(60, p.Einstellung("iDDStarten"));
@@ -181,8 +179,7 @@ namespace TTRemoteTray.Tests
         [Test]
         public void LernenNimmtDenCodeDerShiftEbeneUndDieShiftTasteVorDemUmschalten()
         {
-            p = Programm.Starten("ShiftAktiv=True", "ShiftTaste=50");
-            p.Haken("chkAktiv", true);
+            StartenUndAktivieren("ShiftAktiv=True", "ShiftTaste=50");
             Programm.Taste(50);
 
             p.Lernen("txtShiftCode", 50);

@@ -365,6 +365,16 @@ namespace TTRemoteTray.Tests
         protected Programm p;
         protected DVBDream dd;
 
+        /// <summary>
+        /// Starts the program and ticks "Aktiv".
+        /// </summary>
+        protected Programm StartenUndAktivieren(params string[] werte)
+        {
+            p = Programm.Starten(werte);
+            p.Haken("chkAktiv", true);
+            return p;
+        }
+
         [TearDown]
         public void Aufraeumen()
         {
