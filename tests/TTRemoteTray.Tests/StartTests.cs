@@ -37,8 +37,7 @@ namespace TTRemoteTray.Tests
         [Test]
         public void GespeicherteEinstellungenGeltenBeimNaechstenStart()
         {
-            p = Programm.Starten();
-            p.Haken("chkAktiv", true);
+            StartenUndAktivieren();
             p.Haken("chkVerzAktiv", true);
             p.Ui(() => p.Feld<NumericUpDown>("nudVerz").Value = 300);
             p.Ui(() => p.Feld<NumericUpDown>("nudScanTime").Value = 30);
