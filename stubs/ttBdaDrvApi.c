@@ -25,9 +25,8 @@ enum { RET_SUCCESS = 0, RET_ERROR_HANDLE = 3 };
 
 typedef void (*IRCallback)(int context, uint32_t *buf);
 
+/* An open card; only its address matters, as the handle. */
 typedef struct Karte {
-    int cat;
-    int index;
     struct Karte *next;
 } Karte;
 
@@ -126,8 +125,6 @@ void *bdaapiOpen(int cat, int index)
     if (!vorhanden(cat, index))
         return NULL;
     k = calloc(1, sizeof *k);
-    k->cat = cat;
-    k->index = index;
     pthread_mutex_lock(&lock);
     k->next = offen;
     offen = k;
