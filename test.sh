@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds everything and runs the NUnit tests on a new Xvfb display with icewm: bash test.sh
+# Builds everything and runs the NUnit tests on a new Xvfb display with icewm and trayer: bash test.sh
 set -eu -o pipefail
 cd "$(dirname "$0")"
 ./build.sh
@@ -11,7 +11,9 @@ export MONO_IOMAP=all TT_PIPE=/tmp/ttremote-test.$$
 trap 'rm -f "$TT_PIPE"' EXIT
 status=0
 xvfb-run -a -s "-screen 0 1280x1024x24" bash -c \
-  'icewm >/dev/null 2>&1 & sleep 2; mono bin/nunit-console.exe -nologo -noshadow -domain=None -work=bin bin/TTRemoteTray.Tests.dll "$@"' \
+  'icewm -c "$PWD/icewm.preferences" >/dev/null 2>&1 & sleep 2
+   trayer --edge top --align right --widthtype request --height 24 >/dev/null 2>&1 & sleep 1
+   mono bin/nunit-console.exe -nologo -noshadow -domain=None -work=bin bin/TTRemoteTray.Tests.dll "$@"' \
   test "$@" | tee bin/test.log || status=1
 sed -n 's/^Tests run: \([0-9]*\), Errors: \([0-9]*\), Failures: \([0-9]*\).*/\1 \2 \3/p' bin/test.log |
   while read run errors failures; do echo "$((run - errors - failures)) passed, $((errors + failures)) failed"; done

@@ -240,7 +240,24 @@ namespace TTRemoteTray.Tests
         /// </summary>
         public bool FensterSichtbar()
         {
-            var xwininfo = new ProcessStartInfo("xwininfo", "-id " + Ui(() => Form.Handle));
+            return Sichtbar(Ui(() => Form.Handle));
+        }
+
+        /// <summary>
+        /// Whether the tray icon is on the screen, docked in the tray. Mono docks the icon window's
+        /// outer X window (its Hwnd's WholeWindow), not the one its Handle names.
+        /// </summary>
+        public bool SymbolSichtbar(NotifyIcon icon)
+        {
+            var fenster = (Control)typeof(NotifyIcon).GetField("window", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(icon);
+            Type hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd");
+            return Sichtbar(Ui(() => (IntPtr)hwnd.GetProperty("WholeWindow").GetValue(
+                hwnd.GetMethod("ObjectFromHandle").Invoke(null, new object[] { fenster.Handle }))));
+        }
+
+        static bool Sichtbar(IntPtr fenster)
+        {
+            var xwininfo = new ProcessStartInfo("xwininfo", "-id " + fenster);
             xwininfo.UseShellExecute = false;
             xwininfo.RedirectStandardOutput = true;
             using (Process info = Process.Start(xwininfo))

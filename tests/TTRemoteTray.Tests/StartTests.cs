@@ -68,7 +68,7 @@ namespace TTRemoteTray.Tests
             NotifyIcon icon = p.Feld<NotifyIcon>("notifyIcon1");
 
             p.Klick("btnTray");
-            Programm.Warte(() => !p.Ui(() => p.Form.ShowInTaskbar) && !p.FensterSichtbar() && p.Ui(() => icon.Visible), "Nicht im Tray.");
+            Programm.Warte(() => !p.Ui(() => p.Form.ShowInTaskbar) && !p.FensterSichtbar() && p.Ui(() => icon.Visible) && p.SymbolSichtbar(icon), "Nicht im Tray.");
             Assert.AreSame(p.Feld<System.Drawing.Icon>("icInaktiv"), icon.Icon);
             Assert.AreEqual("Status: inaktiv", p.Ui(() => p.Feld<ToolStripMenuItem>("statusToolStripMenuItem").Text));
 
@@ -76,12 +76,13 @@ namespace TTRemoteTray.Tests
             Programm.Warte(() => p.Ui(() => p.Form.ShowInTaskbar && !icon.Visible) && p.FensterSichtbar(), "Nicht wiederhergestellt.");
 
             p.Klick("btnTray");
-            Programm.Warte(() => p.Ui(() => icon.Visible), "Nicht im Tray.");
+            Programm.Warte(() => p.Ui(() => icon.Visible) && p.SymbolSichtbar(icon), "Nicht im Tray.");
             MethodInfo doppelklick = typeof(NotifyIcon).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance);
             p.Ui(() => doppelklick.Invoke(icon, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0) }));
             Programm.Warte(() => !p.Ui(() => icon.Visible) && p.FensterSichtbar(), "Doppelklick stellt nicht wieder her.");
 
             p.Klick("btnTray");
+            Programm.Warte(() => p.Ui(() => icon.Visible) && p.SymbolSichtbar(icon), "Nicht im Tray.");
             p.Ui(() => p.Feld<ToolStripMenuItem>("beendenToolStripMenuItem").PerformClick());
             Assert.IsTrue(p.Beendet(10000), "Beenden im Tray-Menü beendet nicht.");
         }
