@@ -29,7 +29,7 @@ public class RemoteHandler
 	[DllImport("ttBdaDrvApi_Dll.dll")]
 	private static extern unsafe void bdaapiClose(IntPtr ipHandle);
 
-  public readonly IntPtr iptHardwareHandle;
+  public IntPtr iptHardwareHandle;
   
   public event TastencodeEmpfangenDelegate TastencodeEmpfangen
   {
@@ -78,12 +78,14 @@ public class RemoteHandler
     if (iptHardwareHandle != IntPtr.Zero)
     {
       bdaapiCloseIR(iptHardwareHandle);
+      bdaapiClose(iptHardwareHandle);
+      iptHardwareHandle = IntPtr.Zero;
     }
   }
 
   /// <summary>
   /// Returns a handle only when both the card and its IR receiver opened; otherwise Zero. A handle
-  /// opened before an exception is closed again.
+  /// opened before a failure is closed again.
   /// </summary>
   private unsafe IntPtr InitialisiereHardware(DEVICE_CAT Kartentyp, int Kartenindex)
   {
@@ -103,6 +105,7 @@ public class RemoteHandler
       if (trvReturnValue != TYPE_RET_VAL.RET_SUCCESS)
       {
         Log2File(LogDatei, "bdaapiOpenIR(...) liefert " + trvReturnValue.ToString());
+        bdaapiClose(iptHandle);
         return IntPtr.Zero;
       }
 
@@ -121,7 +124,7 @@ public class RemoteHandler
     return IntPtr.Zero;
   }
 
-  private TimeSpan tsStart = DateTime.Now.TimeOfDay; // auf Systemzeit setzen
+  private DateTime tsStart = DateTime.Now; // auf Systemzeit setzen
   public int Verzoegerung = 100;
   private unsafe void IRCallback(int Context, uint* Buf)
   {
@@ -132,14 +135,18 @@ public class RemoteHandler
     {
       // With Verzoegerung 100, a call 60 ms after the last delivered code is dropped. The time
       // counts from the last code passed on, not the last call.
-      if (tsStart.Add(new TimeSpan(0, 0, 0, 0, Verzoegerung)) > DateTime.Now.TimeOfDay)
+      if (tsStart.Add(new TimeSpan(0, 0, 0, 0, Verzoegerung)) > DateTime.Now)
       {
         return;
       }
     }
 
-    tsStart = DateTime.Now.TimeOfDay;
-    tastencodeEmpfangen(lpBufLength);
+    tsStart = DateTime.Now;
+    TastencodeEmpfangenDelegate empfaenger = tastencodeEmpfangen;
+    if (empfaenger != null)
+    {
+      empfaenger(lpBufLength);
+    }
   }
 
   public bool VerzoegerungAktiv = false;

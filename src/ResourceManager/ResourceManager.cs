@@ -76,9 +76,11 @@ namespace ResourceManager {
       {
         throw new Exception("Can not find " + xmlFileName + " resource in container file");
       }
-      Stream stream = asm.GetManifestResourceStream(fullName);
       XmlDocument doc = new XmlDocument();
-      doc.Load(stream);
+      using (Stream stream = asm.GetManifestResourceStream(fullName))
+      {
+        doc.Load(stream);
+      }
       return doc;
     }
 
@@ -105,19 +107,21 @@ namespace ResourceManager {
       {
         throw new Exception("Can not find " + resourceFileName + " resource in container file");
       }
-      Stream source = asm.GetManifestResourceStream(fullName);
+      using (Stream source = asm.GetManifestResourceStream(fullName))
       // FileMode.Create overwrites an existing file.
-      FileStream target = new FileStream(destinationFileName, FileMode.Create);
-      int bufferSize = 1024;
-      byte[] buffer = new byte[bufferSize];
-      int bytesRead;
-      // Copies in 1024-byte blocks until Read returns 0; the final write then has zero length.
-      do
+      using (FileStream target = new FileStream(destinationFileName, FileMode.Create))
       {
-        bytesRead = source.Read(buffer, 0, bufferSize);
-        target.Write(buffer, 0, bytesRead);
-      } while (bytesRead != 0);
-      target.Close();
+        int bufferSize = 1024;
+        byte[] buffer = new byte[bufferSize];
+        int bytesRead;
+        // Copies in 1024-byte blocks until Read returns 0; the final write then has zero length.
+        do
+        {
+          bytesRead = source.Read(buffer, 0, bufferSize);
+          target.Write(buffer, 0, bytesRead);
+        } while (bytesRead != 0);
+        target.Close();
+      }
     }
 
     /// <summary>

@@ -1470,10 +1470,11 @@ namespace TTRemoteTray
 
                 s = IniFile.IniReadValue("TTRemoteTray", "Verz");
                 b = decimal.TryParse(s, out d);
+                // A missing delay becomes 0.2 s, in the control's milliseconds (100..1000).
                 if (d == 0)
                 {
 
-                    Einstellungen.dVerz = 0.2M;
+                    d = 200M;
                 }
                 Einstellungen.dVerz = d;
 
@@ -1990,7 +1991,8 @@ namespace TTRemoteTray
             int iNummer = 0;
             foreach (int iTaste in ttEinstellungen.iTastaturBefehleTasten)
             {
-                if (iTaste == Tastencode)
+                // Code 0 marks an empty slot.
+                if ((iTaste == Tastencode) & (iTaste != 0))
                 {
                     return (iNummer);
                 }

@@ -74,6 +74,8 @@ namespace TTRemoteTray.Tests
             dd.WarteAufZeile("key b modifiers Shift+Alt");
             Programm.Taste(23);
             dd.WarteAufZeile("message 0x543 wparam 0 lparam 23");
+            Programm.Taste(0);
+            dd.WarteAufZeile("message 0x543 wparam 0 lparam 0");
             StringAssert.DoesNotContain("lparam 2" + Environment.NewLine, dd.Ausgabe);
             StringAssert.DoesNotContain("lparam 20", dd.Ausgabe);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -123,6 +124,64 @@ namespace TTRemoteTray.Tests
             Thread.Sleep(300);
             Programm.Taste(33);
             p.WarteAufText("txtTestcode", "33");
+        }
+
+        /// <summary>
+        /// The program started as a user starts it, on a clock 15 s before midnight, with 500 ms
+        /// delay: a code passed before midnight does not hold back the codes after it.
+        /// </summary>
+        [Test]
+        public void VerzoegerungUeberMitternacht()
+        {
+            dd = new DVBDream();
+            Programm.Einstellungen("Aktiv=True", "VerzAktiv=True", "Verz=500");
+            string pipe = Path.Combine(Path.GetTempPath(), "ttremote-mitternacht." + Process.GetCurrentProcess().Id);
+            var start = new ProcessStartInfo("mono", "TTRemoteTray.exe");
+            start.UseShellExecute = false;
+            start.WorkingDirectory = Application.StartupPath;
+            start.EnvironmentVariables["TT_PIPE"] = pipe;
+            start.EnvironmentVariables["LD_PRELOAD"] = "/usr/lib/x86_64-linux-gnu/faketime/libfaketimeMT.so.1";
+            start.EnvironmentVariables["FAKETIME"] = "@2026-12-14 23:59:45";
+            start.EnvironmentVariables["FAKETIME_DONT_FAKE_MONOTONIC"] = "1";
+            Stopwatch uhr = Stopwatch.StartNew();
+            using (Process programm = Process.Start(start))
+            {
+                try
+                {
+                    Programm.Warte(() => File.Exists(pipe), "Der Empfänger öffnet nicht.");
+                    while (!dd.Ausgabe.Contains("lparam 11") && uhr.ElapsedMilliseconds < 14000)
+                    {
+                        Programm.Taste(11, pipe);
+                        Thread.Sleep(300);
+                    }
+                    Assert.Less(uhr.ElapsedMilliseconds, 14000, "11 kommt vor Mitternacht nicht an.");
+                    Thread.Sleep(16000 - (int)uhr.ElapsedMilliseconds);
+                    Programm.Taste(22, pipe);
+                    dd.WarteAufZeile("message 0x543 wparam 0 lparam 22");
+                }
+                finally
+                {
+                    programm.Kill();
+                    File.Delete(pipe);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A code that arrives before anyone listens is passed by, not thrown on the driver's thread.
+        /// </summary>
+        [Test]
+        public void EinEmpfaengerOhneZuhoererUebergehtDenCode()
+        {
+            object fehler = null;
+            UnhandledExceptionEventHandler merken = (s, e) => fehler = e.ExceptionObject;
+            AppDomain.CurrentDomain.UnhandledException += merken;
+            RemoteHandler rh = new RemoteHandler(RemoteHandler.DEVICE_CAT.BUDGET_2, 0);
+            Programm.Taste(9);
+            Thread.Sleep(500);
+            rh.SchliesseHardware();
+            AppDomain.CurrentDomain.UnhandledException -= merken;
+            Assert.IsNull(fehler);
         }
 
         [Test]

@@ -198,7 +198,14 @@ namespace TTRemoteTray.Tests
         /// </summary>
         public static void Taste(int code)
         {
-            string pfad = Environment.GetEnvironmentVariable("TT_PIPE") ?? "/tmp/ttremote.pipe";
+            Taste(code, Environment.GetEnvironmentVariable("TT_PIPE") ?? "/tmp/ttremote.pipe");
+        }
+
+        /// <summary>
+        /// Presses a key on the remote of a program that reads the pipe pfad.
+        /// </summary>
+        public static void Taste(int code, string pfad)
+        {
             byte[] zeile = Encoding.ASCII.GetBytes(code + "\n");
             for (int i = 0; i < 500; i++)
             {

@@ -35,6 +35,15 @@ namespace TTRemoteTray.Tests
         }
 
         [Test]
+        public void OhneVerzoegerungInDerIniGilt200ms()
+        {
+            p = Programm.Starten("Verz=");
+
+            Assert.AreEqual(200m, p.Ui(() => p.Feld<NumericUpDown>("nudVerz").Value));
+            Assert.IsNull(Programm.OffenesFenster("TTRemoteTray - Fehler"));
+        }
+
+        [Test]
         public void GespeicherteEinstellungenGeltenBeimNaechstenStart()
         {
             StartenUndAktivieren();
