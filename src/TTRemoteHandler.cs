@@ -129,7 +129,7 @@ public class RemoteHandler
   private unsafe void IRCallback(int Context, uint* Buf)
   {
     // Only the low byte of the first buffer word is passed on, so 0x1234 arrives as 52.
-    Int32 lpBufLength = Convert.ToInt32((uint)(*Buf) & 0xff);
+    Int32 iTastencode = Convert.ToInt32(*Buf & 0xff);
 
     if (VerzoegerungAktiv)
     {
@@ -145,7 +145,7 @@ public class RemoteHandler
     TastencodeEmpfangenDelegate empfaenger = tastencodeEmpfangen;
     if (empfaenger != null)
     {
-      empfaenger(lpBufLength);
+      empfaenger(iTastencode);
     }
   }
 
