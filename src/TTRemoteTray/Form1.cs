@@ -1319,17 +1319,12 @@ namespace TTRemoteTray
         RemoteHandler.DEVICE_CAT LiesKarte(ComboBox cmb)
         {
             // Case-insensitive parse of the selected enum name. It needs a selected item.
-            RemoteHandler.DEVICE_CAT obj = (RemoteHandler.DEVICE_CAT)Enum.Parse(typeof(RemoteHandler.DEVICE_CAT), cmb.SelectedItem.ToString(), true);
-            return obj;
+            return (RemoteHandler.DEVICE_CAT)Enum.Parse(typeof(RemoteHandler.DEVICE_CAT), cmb.SelectedItem.ToString(), true);
         }
 
         void ErstelleOSD()
         {
-            IntPtr OSDHandle = new IntPtr(0);
-            IntPtr AnzeigeHandle = new IntPtr(0);
-
-
-            AnzeigeHandle = ErstelleOSD(IPDD, (uint)50, (uint)50, (uint)10, (uint)10, (byte)1);
+            ErstelleOSD(IPDD, 50, 50, 10, 10, 1);
         }
 
         private void button2_Click(object sender, EventArgs e)
@@ -1365,7 +1360,7 @@ namespace TTRemoteTray
         public static Int32 EWCallBack(IntPtr hwnd, Int32 lParam)
         {
             UInt32 pid;
-            uint id = GetWindowThreadProcessId(hwnd, out pid);
+            GetWindowThreadProcessId(hwnd, out pid);
             StringBuilder sb = new StringBuilder(256);
             GetWindowText(hwnd, sb, sb.Capacity);
             System.Diagnostics.Process p = System.Diagnostics.Process.GetProcessById((int)pid);
@@ -1603,10 +1598,10 @@ namespace TTRemoteTray
                 s = IniFile.IniReadValue("TTRemoteTray", i.ToString());
                 try
                 {
-                    Einstellungen.sTastaturBefehle[i - 1] = (Keys)Enum.Parse(typeof(Keys), s.Split(';')[0].ToString());
+                    Einstellungen.sTastaturBefehle[i - 1] = (Keys)Enum.Parse(typeof(Keys), s.Split(';')[0]);
                     // If a value has no ';', the key is kept and the modifier stays None, because
                     // the exception is caught after the first assignment.
-                    Einstellungen.sTastaturBefehleMod[i - 1] = (Keys)Enum.Parse(typeof(Keys), s.Split(';')[1].ToString());
+                    Einstellungen.sTastaturBefehleMod[i - 1] = (Keys)Enum.Parse(typeof(Keys), s.Split(';')[1]);
                 }
                 catch { }
             }
