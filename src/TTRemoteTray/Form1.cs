@@ -1888,9 +1888,9 @@ namespace TTRemoteTray
                 {
                     try
                     {
-                        System.Diagnostics.Process startinfo = new System.Diagnostics.Process();
-                        startinfo.StartInfo = new System.Diagnostics.ProcessStartInfo(ttEinstellungen.sDDPfad);
-                        startinfo.Start();
+                        System.Diagnostics.Process prozess = new System.Diagnostics.Process();
+                        prozess.StartInfo = new System.Diagnostics.ProcessStartInfo(ttEinstellungen.sDDPfad);
+                        prozess.Start();
                     }
                     catch (Exception ex)
                     {
@@ -2176,13 +2176,13 @@ namespace TTRemoteTray
 
         private void befehle_Closed(object sender, EventArgs e)
         {
-            TTTastaturbefehleEinrichten x = (TTTastaturbefehleEinrichten)sender;
+            TTTastaturbefehleEinrichten befehle = (TTTastaturbefehleEinrichten)sender;
 
             this.InitHardware();
             
             ttEinstellungen=LadeTastaturbefehle(IniDatei, ttEinstellungen);
 
-            x.Closed -= new EventHandler(befehle_Closed);
+            befehle.Closed -= new EventHandler(befehle_Closed);
         }
 
         /// <summary>
